@@ -104,9 +104,7 @@ public class BoardLogic {
             return false;
         }
 
-        // These upper bounds reach past the 3x4 array. Out-of-range squares are rejected
-        // afterwards only because the target must appear in the piece's movable set.
-        if (from.x > 3 || to.x > 3 || from.y > 4 || to.y > 4)
+        if (from.x >= 3 || to.x >= 3 || from.y >= 4 || to.y >= 4)
         {
             return false;
         }
@@ -147,7 +145,7 @@ public class BoardLogic {
     }
 
     /// <summary>
-    /// Counts consecutive back-and-forth moves. At 6, a piece may no longer return to the square it
+    /// Counts consecutive back-and-forth moves. At 2, a piece may no longer return to the square it
     /// just came from.
     /// </summary>
     int repeatCount;
@@ -165,7 +163,7 @@ public class BoardLogic {
         }
 
         // 3) 반복하다 걸리면 이동할 수 없다
-        if (repeatCount == 6)
+        if (repeatCount == 2)
         {
             if (mFrom.isPlayer1)
             {

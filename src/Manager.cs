@@ -101,9 +101,9 @@ public class Manager : MonoBehaviour
 			
 			// 언어
 			if(Application.systemLanguage == SystemLanguage.Korean)
-				SecurePlayerPrefs.SetInt (GameConfig.PrefTag_Language, (int)Language.Korean);
+				SecurePlayerPrefs.SetInt (GameConfig.PrefTag_Language, (int)MultiLanguage.Language.Korean);
 			else
-				SecurePlayerPrefs.SetInt (GameConfig.PrefTag_Language, (int)Language.English);
+				SecurePlayerPrefs.SetInt (GameConfig.PrefTag_Language, (int)MultiLanguage.Language.English);
 			
 			
 			// 미션 업데이트

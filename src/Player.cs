@@ -122,7 +122,7 @@ public class Player_AI : Player {
     }
 
 	public void processGameAI_thread() {
-		gameAI.startSearch(board.logic, aiDepth);
+		gameAI.startSearch(board.logic, aiDepth, false);
 		Player.isHaveNewResult = true;
     }
 

@@ -30,7 +30,7 @@ public class Player_SuperAI : Player_AI
 
         // The position hash is the key into the opening table; it must match the hashing used when
         // the table file was built.
-        long encordingData = board.logic.getEncodingData(false);
+        long encordingData = (long)board.logic.getEncodingData(false);
         int move = getMove(encordingData);
 
         if (move < 0)
@@ -39,7 +39,7 @@ public class Player_SuperAI : Player_AI
             // than a stale table move.
             isExistHash = false;
 
-            Player_AI.aiDepth = 4;
+            aiDepth = 4;
 
             System.Threading.Thread aiThreadObject = new System.Threading.Thread(new System.Threading.ThreadStart(this.processGameAI_thread));
             aiThreadObject.Start();

@@ -448,7 +448,7 @@ MarkerPosition(2,3)}));
             Assert.AreEqual((m1.markerType == Marker.Type.Chick),true);
 
             //test5
-            m1 = board.getMarker(7,!a);
+            m1 = board.getMarker(11,!a);
             Assert.AreEqual((m1.markerType == Marker.Type.Elephant && m1.isPlayer1 != a),true);
 
 

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum ParseCloudCodeTag
+{
+	SetNickname,
+	GetGeneralInfo,
+	IncreaseScore,
+	GetPlayerInfo,
+	SetPassword,
+	TryLogin,
+	Error,
+}
