@@ -43,7 +43,8 @@ public static class Program
 	static void Frame()
 	{
 		double now = clock.Elapsed.TotalSeconds;
-		Engine.RunFrame((float)(now - lastFrame));
+		try { Engine.RunFrame((float)(now - lastFrame)); }
+		catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
 		lastFrame = now;
 	}
 
@@ -71,7 +72,7 @@ public static class Program
 			break;
 		case "press":
 			string[] pressed = (words[1] + (words.Length > 2 ? " " + words[2] : " 1")).Split(' ');
-			UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == pressed[0]).ElementAt(int.Parse(pressed[1]) - 1).onClick.Invoke();
+			UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == pressed[0] && b.image.enabled).ElementAt(int.Parse(pressed[1]) - 1).onClick.Invoke();
 			break;
 		case "type":
 			GameObject.Find(words[1]).GetComponent<Text>().text = words.Length > 2 ? words[2] : string.Empty;
