@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
 using NUnit.Framework;
@@ -153,6 +154,32 @@ namespace AssemblyCSharp
 		{
 			Board.onClickedTile(from);
 			Board.onClickedTile(to);
+		}
+
+		/// <summary>Calls the RPC handler that the peer's message would call.</summary>
+		protected static void Peer(string method, params object[] args)
+		{
+			typeof(NetworkManager).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(NetworkManager.Instance, args);
+		}
+
+		/// <summary>The arguments of the last RPC of that name sent to the peer.</summary>
+		protected static object[] Sent(string method)
+		{
+			return PhotonNetwork.outbox.Last(m => m.Key == method).Value;
+		}
+
+		/// <summary>A quick start that a peer joins; this side moves first.</summary>
+		protected static PhotonPlayer StartWithPeer()
+		{
+			SignUp("Tester");
+			Save(GameConfig.PrefTag_LastUnlockedStage, 3);
+			Manager.Instance.onClickGameStart();
+			var peer = new PhotonPlayer(2);
+			PhotonNetwork.otherPlayers = new[] { peer };
+			Engine.SendToAll("OnPhotonPlayerConnected", peer);
+			Board.isTurnPlayer1 = true;
+			Peer("_NotifyPlayerInfo", "Peer", 5, false);
+			return peer;
 		}
 
 		/// <summary>The start banner ends and the next frame makes the opponent.</summary>

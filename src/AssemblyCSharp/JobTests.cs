@@ -212,30 +212,11 @@ namespace AssemblyCSharp
 			post.Result.Response.Close();
 		}
 
-		static void Peer(string method, params object[] args)
-		{
-			typeof(NetworkManager).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Invoke(NetworkManager.Instance, args);
-		}
-
-		static object[] Sent(string method)
-		{
-			return PhotonNetwork.outbox.Last(m => m.Key == method).Value;
-		}
-
 		[Test]
 		public void Job07_NetworkOpponent()
 		{
-			SignUp("Tester");
-			Save(GameConfig.PrefTag_LastUnlockedStage, 3);
-			Manager.Instance.onClickGameStart();
-			var peer = new PhotonPlayer(2);
-			PhotonNetwork.otherPlayers = new[] { peer };
-			Engine.SendToAll("OnPhotonPlayerConnected", peer);
+			PhotonPlayer peer = StartWithPeer();
 			Assert.AreEqual("Tester", Sent("_NotifyPlayerInfo")[0]);
-
-			Board.isTurnPlayer1 = true;
-			Peer("_NotifyPlayerInfo", "Peer", 5, false);
 			StringAssert.EndsWith("Peer (5 points)", Text("Text_Match"));
 			WaitBanner();
 
