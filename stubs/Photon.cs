@@ -7,7 +7,7 @@ using System.Collections.Generic;
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient }
+public enum PhotonTargets { Others }
 
 public class PhotonPlayer
 {

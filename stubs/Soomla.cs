@@ -12,7 +12,7 @@ namespace Soomla.Profile
 {
 	public enum Provider { FACEBOOK, TWITTER }
 
-	public enum SocialActionType { UPDATE_STATUS, UPDATE_STORY, UPLOAD_IMAGE }
+	public enum SocialActionType { UPDATE_STORY }
 
 	public class UserProfile
 	{

@@ -380,7 +380,6 @@ namespace AssemblyCSharp
 
 		static string[] StaticTexts()
 		{
-			var texts = UnityEngine.Object.FindObjectsOfType<Text>();
 			foreach (GameObject layer in Manager.Instance.layerList) layer.SetActive(true);
 			string[] shown = staticTexts.Select(Text).ToArray();
 			foreach (GameObject layer in Manager.Instance.layerList) layer.SetActive(layer.name == "Layer_Settings");
