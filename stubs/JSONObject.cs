@@ -6,11 +6,11 @@ using System.Text.Json.Nodes;
 
 public class JSONObject
 {
-	public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
+	private enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
-	public Type type = Type.NULL;
+	private Type type = Type.NULL;
 	public List<JSONObject> list = new List<JSONObject>();
-	public List<string> keys = new List<string>();
+	private List<string> keys = new List<string>();
 	public string str;
 	public bool b;
 	private double number;
