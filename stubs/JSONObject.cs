@@ -71,7 +71,11 @@ public class JSONObject
 
 	public bool HasField(string name) { return keys.Contains(name); }
 
-	public override string ToString() { return ToNode() == null ? "null" : ToNode().ToJsonString(); }
+	public override string ToString()
+	{
+		JsonNode node = ToNode();
+		return node == null ? "null" : node.ToJsonString();
+	}
 
 	private JsonNode ToNode()
 	{

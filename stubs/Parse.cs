@@ -86,7 +86,8 @@ namespace Parse
 			{
 				JsonObject data = Load();
 				if (className != "GameInfo") throw new InvalidOperationException("no class " + className);
-				Store(data);
+				// The first values are kept, so that the row can be edited.
+				if (!File.Exists(FilePath)) Store(data);
 				return new ParseObject(data[className].AsObject());
 			}
 		}
