@@ -85,12 +85,9 @@ public static class Scene
 		GameLobby gameLobby = lobby.AddComponent<GameLobby>();
 		Labels(lobby, "Text_BoardTitle", "Text_MissionTitle", "Text_MissionMiddle", "Text_BoardRank", "Text_BoardNickname",
 			"Text_BoardScore", "Text_BoardGibo", "Text_OnlineMatch", "Text_StageMode");
-		gameLobby.panelOnline_top = new GameObject("PanelOnline_top");
-		gameLobby.panelOnline_top.transform.SetParent(lobby.transform);
-		gameLobby.panelOnline_bottom = new GameObject("PanelOnline_bottom");
-		gameLobby.panelOnline_bottom.transform.SetParent(lobby.transform);
-		gameLobby.panelStage = new GameObject("PanelStage");
-		gameLobby.panelStage.transform.SetParent(lobby.transform);
+		gameLobby.panelOnline_top = Child("PanelOnline_top", lobby);
+		gameLobby.panelOnline_bottom = Child("PanelOnline_bottom", lobby);
+		gameLobby.panelStage = Child("PanelStage", lobby);
 		for (int i = 0; i < 3; i++)
 		{
 			Image heart = Add<Image>("Heart", gameLobby.panelOnline_top);
@@ -111,8 +108,7 @@ public static class Scene
 			Add<Text>("Text_Stage", stageButton.gameObject);
 			gameLobby.stageButtons.Add(stageButton);
 		}
-		GameObject table = new GameObject("LeaderBoard");
-		table.transform.SetParent(lobby.transform);
+		GameObject table = Child("LeaderBoard", lobby);
 		SimpleTableViewController tableController = table.AddComponent<SimpleTableViewController>();
 		tableController.m_tableView = table.AddComponent<Prinovio.TableView>();
 		tableController.m_cellPrefab = cellPrefab;
@@ -121,8 +117,7 @@ public static class Scene
 		Board board = Add<Board>("Board", play);
 		manager.board = board;
 		board.markerPrefab = markerPrefab;
-		board.selectedIndicator = new GameObject("SelectedIndicator");
-		board.selectedIndicator.transform.SetParent(board.transform);
+		board.selectedIndicator = Child("SelectedIndicator", board.gameObject);
 		board.textTimePlayer1 = Add<Text>("Text_TimePlayer1", board.gameObject);
 		board.textTimePlayer2 = Add<Text>("Text_TimePlayer2", board.gameObject);
 		board.timerPlayer1 = Add<Animator>("TimerPlayer1", board.gameObject);
@@ -134,8 +129,7 @@ public static class Scene
 
 		// Log in or sign up
 		Add<Text>("Text_LoginNickname", login);
-		manager.inputFieldPassword = new GameObject("InputFieldPassword");
-		manager.inputFieldPassword.transform.SetParent(login.transform);
+		manager.inputFieldPassword = Child("InputFieldPassword", login);
 		Add<Text>("Text_LoginPassword", manager.inputFieldPassword);
 
 		Add<Image>("ImageLoading", manager.layerList[(int)Manager.LayerType.Loading]);
@@ -144,8 +138,7 @@ public static class Scene
 		// Settings
 		Labels(settingsLayer, "Text_settingsLanguage", "Text_settingsSound", "Text_settingsSoundOff", "Text_settingsSoundEffectOnly",
 			"Text_settingsSoundOn", "Text_explainNewPassword", "Text_newPassword");
-		settings.layer_mewPassword = new GameObject("Layer_NewPassword");
-		settings.layer_mewPassword.transform.SetParent(settingsLayer.transform);
+		settings.layer_mewPassword = Child("Layer_NewPassword", settingsLayer);
 		settings.text_password = Add<Text>("Text_NewPasswordInput", settings.layer_mewPassword);
 
 		// Replay
@@ -175,11 +168,16 @@ public static class Scene
 			playerInfo.rankHistoryTextList.Add(Add<Text>("Text_RankHistory" + i, infoLayer));
 	}
 
-	static T Add<T>(string name, GameObject parent) where T : Component, new()
+	static GameObject Child(string name, GameObject parent)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform);
-		return go.AddComponent<T>();
+		return go;
+	}
+
+	static T Add<T>(string name, GameObject parent) where T : Component, new()
+	{
+		return Child(name, parent).AddComponent<T>();
 	}
 
 	static Button ImageButton(string name, GameObject parent)
