@@ -84,6 +84,7 @@ public static class Program
 			Engine.Pause(true);
 			Thread.Sleep((int)(double.Parse(words[1]) * 1000));
 			Engine.Pause(false);
+			lastFrame = clock.Elapsed.TotalSeconds; // the game charges the pause itself
 			break;
 		default:
 			Console.WriteLine("commands: call <Component> <method> [argument], press <name> [n], type <name> <text>, wait <s>, pause <s>");
