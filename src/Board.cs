@@ -615,8 +615,8 @@ public class Board : MonoBehaviour {
 				setLastMove(selectedMarker.logic, position);
 				setTurn(!isTurnPlayer1);
 
-				// Player 2 starts before UpdateByLogic, so it may be started even on a winning
-				// move.
+				// Player 2 starts before UpdateByLogic, so it is started even on a winning move;
+				// a computer player then returns at once.
 				player2.StartTurn();
 
 				UpdateByLogic();

@@ -25,6 +25,7 @@ public class Player_SuperAI : Player_AI
     {
         //눈치보기
         Player.isHaveNewResult = false;
+        if (board.logic.isGameFinished) return;
 
 
 

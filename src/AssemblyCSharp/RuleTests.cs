@@ -198,6 +198,33 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
+		public void ComputerStartsNoTurnOnAFinishedGame()
+		{
+			SignUp("Tester");
+			Manager.Instance.preprocessGameStart();
+			BoardSettings settings = new BoardSettings { isTurnPlayer1 = true };
+			settings.setMaxTime(true);
+			settings.setMaxTime(false);
+			settings.setDefaultMarkerLogics(true);
+			settings.setDefaultMarkerLogics(false);
+			// Player 1 holds the computer's other pieces, and its giraffe stands below the computer's lion.
+			settings.markerLogics[2].position = new MarkerPosition(1, 2);
+			for (int i = 5; i < 8; i++)
+			{
+				settings.markerLogics[i].isPlayer1 = true;
+				settings.markerLogics[i].position.setInactive();
+			}
+			Board.prepareGame(settings);
+			WaitBanner();
+			typeof(Board).GetField("player2", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Board, new Player_SuperAI(Board, false));
+
+			Move(7, 10);
+			Assert.AreEqual("You win", Text("Text_Match"));
+			WaitLobby();
+			Assert.AreEqual(1, Pref(GameConfig.PrefTag_WinningCount));
+		}
+
+		[Test]
 		public void StageButtonsPagesAndHearts()
 		{
 			SignUp("Tester");
