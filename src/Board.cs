@@ -254,8 +254,8 @@ public class Board : MonoBehaviour {
 		}
 		else
 		{
-			// Resume without a recorded pause is ignored.
-			if (pauseTime == DateTime.MaxValue)
+			// Resume without a recorded pause, or outside play, is ignored.
+			if (pauseTime == DateTime.MaxValue || !isPlaying())
 				return;
 
 			TimeSpan span = (DateTime.UtcNow - pauseTime);
@@ -361,8 +361,8 @@ public class Board : MonoBehaviour {
 
 		gamePlayData.isWin = isWin;
 		gamePlayData.myRemainingTime = (int)timeRemainingPlayer1;
-		// A win without the lion killed counts as the lion reaching the far end.
-		gamePlayData.isWinByLionMoveToEnd = !logic.isLionKilled;
+		// A win on the board without the lion killed is the lion reaching the far end.
+		gamePlayData.isWinByLionMoveToEnd = logic.isGameFinished && !logic.isLionKilled;
 		gamePlayData.processFinalResult();
 
 		MatchAnimation.TextType textType;

@@ -42,6 +42,7 @@ public class BoardGibo : MonoBehaviour {
     private Stack<MarkerLogic> prevMarkers;
     private Stack<MarkerLogic> nextMarkers;
     private Stack<Marker.Type> prevMarkerTypes;
+    private Stack<Marker.Type> nextMarkerTypes;
     private Stack<float> times1;
     private Stack<float> times2;
 
@@ -117,6 +118,7 @@ public class BoardGibo : MonoBehaviour {
         prevMarkers = new Stack<MarkerLogic>();
         nextMarkers = new Stack<MarkerLogic>();
         prevMarkerTypes = new Stack<Marker.Type>();
+        nextMarkerTypes = new Stack<Marker.Type>();
         times1 = new Stack<float>();
         times2 = new Stack<float>();
 
@@ -233,6 +235,7 @@ public class BoardGibo : MonoBehaviour {
             MarkerPosition nextPosition = nextMarkerPositions.Pop();
 
             Marker.Type prevType = prevMarkerTypes.Pop();
+            Marker.Type nextType = nextMarkerTypes.Pop();
             timeRemainingPlayer1 = times1.Pop();
             timeRemainingPlayer2 = times2.Pop();
 
@@ -255,11 +258,13 @@ public class BoardGibo : MonoBehaviour {
             }
 
             // A captured piece is restored by moving it from the hand back to its square. Its
-            // owner is flipped back because a capture hands it to the capturer.
+            // owner is flipped back because a capture hands it to the capturer, and its type
+            // because a captured chicken is demoted.
             if (mNext != null)
             {
                 logic.moveTo(mNext, nextPosition);
                 mNext.isPlayer1 = ! mNext.isPlayer1;
+                mNext.markerType = nextType;
             }
 
             updateTimeLabel();
@@ -302,6 +307,7 @@ public class BoardGibo : MonoBehaviour {
             prevMarkerTypes.Push(mPrev.markerType);
 
             nextMarkers.Push(mNext);
+            nextMarkerTypes.Push(mNext != null ? mNext.markerType : Marker.Type.Size);
             nextMarkerPositions.Push(positionNext);
 
             // A copy is passed so later changes to the logic's position object cannot alter the

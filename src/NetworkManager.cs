@@ -110,6 +110,7 @@ public class NetworkManager : MonoBehaviour {
 		ParseCloud.CallFunctionAsync<string>(functionName, param).ContinueWith(t => {
 			if (t.IsCanceled || t.IsFaulted) {
 				parseCloudCodeTag = ParseCloudCodeTag.Error;
+				isExistParseCloudCodeResult = true;
 			} else {
 				jsonFromParse = new JSONObject(t.Result);
 				isExistParseCloudCodeResult = true;
@@ -134,6 +135,7 @@ public class NetworkManager : MonoBehaviour {
 		query.FirstAsync().ContinueWith(t => {
 			if (t.IsCanceled || t.IsFaulted) {
 				parseObjectTag = ParseObjectTag.Error;
+				isExistParseObjectResult = true;
 			} else {
 				objectFromParse = (ParseObject) t.Result;
 				isExistParseObjectResult = true;

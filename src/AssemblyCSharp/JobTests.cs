@@ -310,6 +310,13 @@ namespace AssemblyCSharp
 			record.setStartPositionIndex(new MarkerLogic(true, Marker.Type.Chick, new MarkerPosition(-1, -1)));
 			record.setEndPositionIndex(new MarkerLogic(true, Marker.Type.Chick, new MarkerPosition(1, 1)));
 			record.setTime(105);
+			// The peer drops the chick, takes our elephant with it as a chicken, and our lion takes that.
+			foreach (int[] move in new[] { new[] { 12, 3, 95 }, new[] { 2, 5, 104 }, new[] { 3, 0, 90 }, new[] { 1, 0, 103 } })
+			{
+				record.startPositionIndexList.Add(move[0]);
+				record.endPositionIndexList.Add(move[1]);
+				record.setTime(move[2]);
+			}
 			record.sendMoveData();
 			Until(() => ServerUser("Tester")?["recentGibo"] != null, "setGibo");
 			GameLobby.refreshLeaderBoard();
@@ -320,7 +327,7 @@ namespace AssemblyCSharp
 			Assert.IsTrue(Shown(Manager.LayerType.Gibo));
 			Assert.AreEqual("Tester's recent game", Text("Text_GiboTitle"));
 			StringAssert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd"), Text("Text_GiboTitleTime"));
-			Assert.AreEqual("0 / 3", Text("Text_GiboMoveIndex"));
+			Assert.AreEqual("0 / 7", Text("Text_GiboMoveIndex"));
 
 			gibo.onClickGibo_next();
 			Assert.AreEqual("01:50", Text("Text_GiboTimePlayer1"));
@@ -328,14 +335,19 @@ namespace AssemblyCSharp
 			Assert.AreEqual(Marker.Type.Lion, gibo.logic.markerXY[1, 2].markerType);
 			Assert.AreEqual("01:40", Text("Text_GiboTimePlayer2"));
 			gibo.onClickGibo_next();
-			Assert.AreEqual("3 / 3", Text("Text_GiboMoveIndex"));
+			Assert.AreEqual("3 / 7", Text("Text_GiboMoveIndex"));
 			Assert.IsTrue(gibo.logic.markerXY[1, 1].isPlayer1);
 			Assert.AreEqual(1, gibo.logic.inactiveList.Count);
+			for (int i = 0; i < 4; i++)
+				gibo.onClickGibo_next();
+			Assert.AreEqual(Marker.Type.Lion, gibo.logic.markerXY[0, 0].markerType);
+			gibo.onClickGibo_prev();
+			Assert.AreEqual(Marker.Type.Chicken, gibo.logic.markerXY[0, 0].markerType);
+			Assert.IsFalse(gibo.logic.markerXY[0, 0].isPlayer1);
 
-			gibo.onClickGibo_prev();
-			gibo.onClickGibo_prev();
-			gibo.onClickGibo_prev();
-			Assert.AreEqual("0 / 3", Text("Text_GiboMoveIndex"));
+			for (int i = 0; i < 6; i++)
+				gibo.onClickGibo_prev();
+			Assert.AreEqual("0 / 7", Text("Text_GiboMoveIndex"));
 			Assert.AreEqual("02:00", Text("Text_GiboTimePlayer1"));
 			Assert.AreEqual("02:00", Text("Text_GiboTimePlayer2"));
 			Assert.AreEqual(0, gibo.logic.inactiveList.Count);

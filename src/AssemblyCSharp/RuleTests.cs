@@ -282,6 +282,11 @@ namespace AssemblyCSharp
 			StartStage(1);
 			Board.onClickedFlag();
 			Assert.AreEqual("You lose", Text("Text_Match"));
+			// A pause after the end leaves the result as it is.
+			Engine.Pause(true);
+			typeof(Board).GetField("pauseTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Board, DateTime.UtcNow.AddSeconds(-5));
+			Engine.Pause(false);
+			Assert.AreEqual("You lose", Text("Text_Match"));
 			WaitLobby();
 			Assert.AreEqual(0, Pref(GameConfig.PrefTag_LastUnlockedStage));
 			Assert.AreEqual(1, Pref(GameConfig.PrefTag_Heart));
