@@ -310,7 +310,7 @@ namespace AssemblyCSharp
 			record.setStartPositionIndex(new MarkerLogic(true, Marker.Type.Chick, new MarkerPosition(-1, -1)));
 			record.setEndPositionIndex(new MarkerLogic(true, Marker.Type.Chick, new MarkerPosition(1, 1)));
 			record.setTime(105);
-			// The peer drops the chick, takes our elephant with it as a chicken, and our lion takes that.
+			// Player 2 drops the chick, takes our elephant with it as a chicken, and our lion takes that.
 			foreach (int[] move in new[] { new[] { 12, 3, 95 }, new[] { 2, 5, 104 }, new[] { 3, 0, 90 }, new[] { 1, 0, 103 } })
 			{
 				record.startPositionIndexList.Add(move[0]);
