@@ -197,9 +197,8 @@ public class Board : MonoBehaviour {
 
 	public bool isGameFinished()
 	{
-		bool result = true;		
 		// True while the end or start banner is playing, which also blocks moves.
-		return logic.isGameFinished || timeRemainingPlayer1 <= 0 || timeRemainingPlayer2 <= 0 || MatchAnimation.isPlaying() == result;
+		return logic.isGameFinished || timeRemainingPlayer1 <= 0 || timeRemainingPlayer2 <= 0 || MatchAnimation.isPlaying();
 	}
 
 	public bool isPlaying()
@@ -377,11 +376,9 @@ public class Board : MonoBehaviour {
 
 		if (isWin)
 		{
-			bool isAI_Such = isPlayerAI();
-
 			// AI training data is sent only for wins.
 			if (moveData_forAI != null)
-				StartCoroutine(moveData_forAI.sendMoveData(isAI_Such));
+				StartCoroutine(moveData_forAI.sendMoveData(isPlayerAI()));
 		}
 		if (moveData_ForGibo != null)
 			moveData_ForGibo.isWinPlayer1 = isWin;

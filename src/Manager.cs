@@ -493,9 +493,8 @@ public class Manager : MonoBehaviour
 	
 	public static bool isLoadAnimating()
 	{
-		bool result = true;
 		// Load animation state is simply whether the Loading layer is active.
-		return (Instance.layerList[(int)LayerType.Loading].activeSelf == result);
+		return Instance.layerList[(int)LayerType.Loading].activeSelf;
 	}
 	
 	public static void setAlphaLayerVisible( bool isVisible )

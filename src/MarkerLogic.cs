@@ -232,8 +232,6 @@ public class MarkerLogic
 
     public static bool operator ==(MarkerLogic obj1, MarkerLogic obj2)
     {
-        bool flg = true;
-
         //オブジェクト参照が同じなら等しい
         if (System.Object.ReferenceEquals(obj1, obj2))
         {
@@ -246,7 +244,7 @@ public class MarkerLogic
         }
 
         //Equalsを使用して比較
-        return obj1.Equals(obj2) == flg;
+        return obj1.Equals(obj2);
     }
 
     public static bool operator !=(MarkerLogic obj1, MarkerLogic obj2)

@@ -83,8 +83,6 @@ public class MarkerPosition
 
     public static bool operator ==(MarkerPosition obj1, MarkerPosition obj2)
     {
-        bool flg = true;
-
         //オブジェクト参照が同じなら等しい
         if (System.Object.ReferenceEquals(obj1, obj2))
         {
@@ -97,7 +95,7 @@ public class MarkerPosition
         }
 
         //Equalsを使用して比較
-        return obj1.Equals(obj2) == flg;
+        return obj1.Equals(obj2);
     }
 
     public static bool operator !=(MarkerPosition obj1, MarkerPosition obj2)

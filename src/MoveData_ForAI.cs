@@ -31,11 +31,8 @@ public class MoveData_ForAI {
 
 		moves.Add(tempMove);
 
-		uint uint1 = (uint) (tempHash & 0x3FFFFFFF);
-		uint uint2 = (uint) ((tempHash & 0x0FFFFFFFC0000000ul) >> 30);
-		
-		hashes1.Add(uint1);
-		hashes2.Add(uint2);
+		hashes1.Add((uint) (tempHash & 0x3FFFFFFF));
+		hashes2.Add((uint) ((tempHash & 0x0FFFFFFFC0000000ul) >> 30));
 	}
 
 	public IEnumerator sendMoveData(bool isAI) {

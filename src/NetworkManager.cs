@@ -137,7 +137,7 @@ public class NetworkManager : MonoBehaviour {
 				parseObjectTag = ParseObjectTag.Error;
 				isExistParseObjectResult = true;
 			} else {
-				objectFromParse = (ParseObject) t.Result;
+				objectFromParse = t.Result;
 				isExistParseObjectResult = true;
 			}
 		});

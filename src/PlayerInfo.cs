@@ -142,9 +142,7 @@ public class PlayerInfo : MonoBehaviour
             // The server time is converted to local time before the date is shown.
             System.DateTime createdAt = System.DateTime.Parse(rankObject["createdAt"].str);
             createdAt = createdAt.ToLocalTime();
-            string _text = string.Format(MultiLanguage.get("playerInfo_rankHistory"), rank, createdAt.Year, createdAt.Month, createdAt.Day);
-
-            Instance.rankHistoryTextList[index].text = _text;
+            Instance.rankHistoryTextList[index].text = string.Format(MultiLanguage.get("playerInfo_rankHistory"), rank, createdAt.Year, createdAt.Month, createdAt.Day);
 
             ++index;
         }

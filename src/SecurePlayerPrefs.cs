@@ -115,8 +115,7 @@ public static class SecurePlayerPrefs{
 	public static bool HasKey(string key)
 	{
 		string convertKey = GenerateMD5(key);		
-		bool isResult = PlayerPrefs.HasKey(convertKey);	
-		return isResult;
+		return PlayerPrefs.HasKey(convertKey);
 	}
 
 	public static string GenerateMD5(string text) {
