@@ -176,8 +176,7 @@ public class Board : MonoBehaviour {
 	
 	public void reverseMarkerUIDs()
 	{
-		// Covers marker types 0 to 5 in enum order.
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < (int)Marker.Type.Size; ++i)
 		{
 			reverseMarkerUIDs((Marker.Type)i);
 		}
@@ -542,10 +541,10 @@ public class Board : MonoBehaviour {
 				markerAlphas[marker.logic.position.getIndex()].gameObject.SetActive(false);
 
 				MarkerPosition tempPos = new MarkerPosition();
-				for (int i = 0; i < 3; ++i)
+				for (int i = 0; i < MarkerPosition.maxX; ++i)
 				{
 					tempPos.x = i;
-					for (int j = 0; j < 4; ++j)
+					for (int j = 0; j < MarkerPosition.maxY; ++j)
 					{
 						tempPos.y = j;
 						bool isBlocked = logic.isBlockedByRepeat(marker.logic, tempPos);

@@ -59,7 +59,7 @@ public class BoardGibo : MonoBehaviour {
         if(markerList.Count ==0)
         {
             // 마커 생성
-            for (i = 0; i < 8; i++)
+            for (i = 0; i < Board.TotalMarker; i++)
             {
                 Marker m = Instantiate(markerPrefab, Vector3.zero, Quaternion.identity) as Marker;
                 m.transform.SetParent(this.transform);

@@ -16,7 +16,7 @@ public class BoardLogic {
     public Marker.Type killedMarkerType;
 
     public List<MarkerLogic> inactiveList = new List<MarkerLogic>();
-    public MarkerLogic[,] markerXY = new MarkerLogic[3, 4];
+    public MarkerLogic[,] markerXY = new MarkerLogic[MarkerPosition.maxX, MarkerPosition.maxY];
 
     public BoardLogic()
     {
@@ -69,11 +69,11 @@ public class BoardLogic {
     /// </summary>
     public void addMarker(MarkerLogic marker)
     {
-        if (marker.position.x < 0 || marker.position.x >= 3)
+        if (marker.position.x < 0 || marker.position.x >= MarkerPosition.maxX)
         {
             return;
         }
-        if (marker.position.y < 0 || marker.position.y >= 4)
+        if (marker.position.y < 0 || marker.position.y >= MarkerPosition.maxY)
         {
             return;
         }
@@ -104,7 +104,7 @@ public class BoardLogic {
             return false;
         }
 
-        if (from.x >= 3 || to.x >= 3 || from.y >= 4 || to.y >= 4)
+        if (from.x >= MarkerPosition.maxX || to.x >= MarkerPosition.maxX || from.y >= MarkerPosition.maxY || to.y >= MarkerPosition.maxY)
         {
             return false;
         }
@@ -547,7 +547,7 @@ public class BoardLogic {
     {
         // inactiveList에서 어떤 말인지 구해야함
 
-        if (positionIndex > 11)
+        if (positionIndex > MarkerPosition.maxPositionIndex)
         {
             // InActive 상태일 수 있으니까 타입으로 구할 것
             Marker.Type type = MarkerLogic.getMarkerTypeFromPositionIndex(positionIndex);
@@ -593,8 +593,8 @@ public class BoardLogic {
     }
 
     /// <summary>
-    /// Packs a pair of pieces into 6-bit fields at markerIndex*6, with the target player's piece
-    /// first. For example, pair index 6 uses bits 36-41 and 42-47.
+    /// Packs a pair of pieces into 6-bit fields at markerIndex*EncodingSize, with the target
+    /// player's piece first. For example, pair index 6 uses bits 36-41 and 42-47.
     /// </summary>
     void appendEncodingData(int markerIndex, bool isTargetPlayer1, ref ulong data)
     {
@@ -606,18 +606,18 @@ public class BoardLogic {
         ulong code1 = m1.getEncodingData(isTargetPlayer1);
         ulong code2 = m2.getEncodingData(isTargetPlayer1);
 
-        int beginPos = markerIndex * 6;
+        int beginPos = markerIndex * MarkerLogic.EncodingSize;
 
         //순서 정렬
         if (m1.isPlayer1 == isTargetPlayer1)
         {
             data |= code1 << (beginPos % 64);
-            data |= code2 << ((beginPos + 6) % 64);
+            data |= code2 << ((beginPos + MarkerLogic.EncodingSize) % 64);
         }
         else
         {
             data |= code2 << (beginPos % 64);
-            data |= code1 << ((beginPos + 6) % 64);
+            data |= code1 << ((beginPos + MarkerLogic.EncodingSize) % 64);
         }
     }
 

@@ -16,10 +16,10 @@ public class GamePlayData
     public int myRemainingTime;
     public int myKillCount;
     /// <summary>
-    /// Arrays are indexed by (int)Marker.Type and sized 6, so the marker type must cast to 0..5.
+    /// Arrays are indexed by (int)Marker.Type, one entry for each type before Size.
     /// </summary>
-    public int[] moveCountOf = new int[6];
-    public int[] killCountOf = new int[6];
+    public int[] moveCountOf = new int[(int)Marker.Type.Size];
+    public int[] killCountOf = new int[(int)Marker.Type.Size];
     /// <summary>
     /// Each entry pairs the killing marker (Key) with the killed marker (Value).
     /// </summary>
@@ -148,7 +148,7 @@ public class GamePlayData
             break;
         case MissionTag.KillMany_by_SomeMarker:
             marker1 = (Marker.Type)SecurePlayerPrefs.GetInt(GameConfig.PrefTag_MissionMarker1);
-            // The stored marker value must be 0..5 or this index throws.
+            // The stored marker value must be a type before Size or this index throws.
             if( killCountOf[(int)marker1] >= 2 ){
                 isMissionSuccess = true;
             }
@@ -168,7 +168,7 @@ public class GamePlayData
         Debug.Log("isMadeChicken " + isMadeChicken);
         Debug.Log("myRemainingTime " + myRemainingTime);
         Debug.Log("myKillCount " + myKillCount);
-        for( int i = 0; i < 6; i++ ){
+        for( int i = 0; i < (int)Marker.Type.Size; i++ ){
             Marker.Type type = (Marker.Type)i;
             Debug.Log(String.Format("type {0}, moveCountOf {1}", type, moveCountOf[i]));
             Debug.Log(String.Format("type {0}, killCount {1}", type, killCountOf[i]));

@@ -27,7 +27,7 @@ public class MoveData_ForAI {
 	}
 
 	public void addData() {
-		tempMove |= marker.getEncodingData(true) << 6;
+		tempMove |= marker.getEncodingData(true) << MarkerLogic.EncodingSize;
 
 		moves.Add(tempMove);
 

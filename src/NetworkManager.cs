@@ -155,7 +155,7 @@ public class NetworkManager : MonoBehaviour {
 			case ParseCloudCodeTag.SetNickname: {
 				int sameNicknameCount = (int) jsonFromParse["sameNicknameCount"].n;
 				if( sameNicknameCount == 0 ) {
-					Manager.Instance.layerList[2].SetActive(false);
+					Manager.Instance.layerList[(int)Manager.LayerType.InputNickname].SetActive(false);
 					string nickname = jsonFromParse["nickname"].str;
 					SecurePlayerPrefs.SetString(GameConfig.PrefTag_Nickname, nickname);
 					SecurePlayerPrefs.Save();
@@ -183,7 +183,7 @@ public class NetworkManager : MonoBehaviour {
 			case ParseCloudCodeTag.TryLogin: {
 				string errorMsg = jsonFromParse["errorMsg"].str;
 				if( errorMsg.Length == 0 ) {
-					Manager.Instance.layerList[2].SetActive(false);
+					Manager.Instance.layerList[(int)Manager.LayerType.InputNickname].SetActive(false);
 					string nickname = jsonFromParse["nickname"].str;
 					int lastUnlockedStage = (int) jsonFromParse["lastUnlockedStage"].n;
 					SecurePlayerPrefs.SetString(GameConfig.PrefTag_Nickname, nickname);

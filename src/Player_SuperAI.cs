@@ -58,7 +58,7 @@ public class Player_SuperAI : Player_AI
             MarkerPosition markerPosition = new MarkerPosition();
 
             uint markerPosition0_6bit = (_move & 63);
-            uint markerPosition1_6bit = (_move & 4032) >> 6;
+            uint markerPosition1_6bit = (_move & 4032) >> MarkerLogic.EncodingSize;
 
             MarkerLogic.parseEncodingData(markerPosition0_6bit, markerPosition, out markerType);
 

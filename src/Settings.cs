@@ -32,10 +32,9 @@ public class Settings : MonoBehaviour {
         if (!Manager.checkButtonClickable(string.Empty, string.Empty))
             return;
 
-        // Index 0 is the lobby layer and index 5 is the settings layer; open and close toggle them
-        // in opposite directions.
-        Manager.Instance.layerList[0].SetActive(false);
-        Manager.Instance.layerList[5].SetActive(true);
+        // Open and close toggle the lobby and settings layers in opposite directions.
+        Manager.Instance.layerList[(int)Manager.LayerType.Lobby].SetActive(false);
+        Manager.Instance.layerList[(int)Manager.LayerType.Settings].SetActive(true);
         layer_mewPassword.SetActive(false);
     }
 
@@ -44,8 +43,8 @@ public class Settings : MonoBehaviour {
         if (!Manager.checkButtonClickable(string.Empty, string.Empty))
             return;
 
-        Manager.Instance.layerList[0].SetActive(true);
-        Manager.Instance.layerList[5].SetActive(false);
+        Manager.Instance.layerList[(int)Manager.LayerType.Lobby].SetActive(true);
+        Manager.Instance.layerList[(int)Manager.LayerType.Settings].SetActive(false);
     }
     #endregion
 
@@ -89,9 +88,6 @@ public class Settings : MonoBehaviour {
 
 
     #region sound
-    /// <summary>
-    /// Stored sound option codes: 0 means all on, 1 means effects only, 2 means all off.
-    /// </summary>
     public void onClickSettings_soundOff()
     {
         if (!Manager.checkButtonClickable(string.Empty, string.Empty))
@@ -101,7 +97,7 @@ public class Settings : MonoBehaviour {
         audio.volume = 0f;
         effectVolumn = 0f;
 
-        SecurePlayerPrefs.SetInt(GameConfig.PrefTag_SoundOption, 2);
+        SecurePlayerPrefs.SetInt(GameConfig.PrefTag_SoundOption, (int)SoundOptionTag.None);
         SecurePlayerPrefs.Save();
     }
     public void onClickSettings_soundEffectOnly()
@@ -112,7 +108,7 @@ public class Settings : MonoBehaviour {
         audio.volume = 0f;
         effectVolumn = 1f;
 
-        SecurePlayerPrefs.SetInt(GameConfig.PrefTag_SoundOption, 1);
+        SecurePlayerPrefs.SetInt(GameConfig.PrefTag_SoundOption, (int)SoundOptionTag.EffectOnly);
         SecurePlayerPrefs.Save();
     }
     public void onClickSettings_soundOn()
@@ -123,7 +119,7 @@ public class Settings : MonoBehaviour {
         audio.volume = 1f;
         effectVolumn = 1f;
 
-        SecurePlayerPrefs.SetInt(GameConfig.PrefTag_SoundOption, 0);
+        SecurePlayerPrefs.SetInt(GameConfig.PrefTag_SoundOption, (int)SoundOptionTag.All);
         SecurePlayerPrefs.Save();
     }
     #endregion
