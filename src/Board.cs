@@ -86,7 +86,7 @@ public class Board : MonoBehaviour {
 			marker.gameObject.SetActive(false);
 		}
 
-		int i2 = 0;
+		int markerIndex = 0;
 		foreach (MarkerLogic tempLogic in boardSettings.markerLogics)
 		{
 			if (tempLogic.isActive())
@@ -94,7 +94,7 @@ public class Board : MonoBehaviour {
 			else
 				logic.inactiveList.Add(tempLogic);
 
-			Marker marker = markerList[i2++];
+			Marker marker = markerList[markerIndex++];
 			marker.logic = tempLogic;
 			marker.gameObject.SetActive(true);
 
@@ -105,9 +105,9 @@ public class Board : MonoBehaviour {
 		// layout.
 		if (boardSettings.isStageMode)
 		{
-			int i3 = 1;
+			int uid = 1;
 			foreach (MarkerLogic tempLogic in boardSettings.markerLogics)
-				tempLogic.SetUID(i3++);
+				tempLogic.SetUID(uid++);
 		}
 
 		setSelectedMarker(null);

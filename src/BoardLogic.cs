@@ -22,13 +22,12 @@ public class BoardLogic {
     {
         isGameFinished = false;
 
-        // The loop variable names are swapped, but the bounds still follow markerXY[3,4], and the
-        // whole grid is already null from the array's creation.
-        for (int y = 0; y < 3; y++)
+        // The whole grid is already null from the array's creation.
+        for (int x = 0; x < MarkerPosition.maxX; x++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int y = 0; y < MarkerPosition.maxY; y++)
             {
-                markerXY[y, x] = null;
+                markerXY[x, y] = null;
             }
         }
     }
@@ -40,13 +39,13 @@ public class BoardLogic {
     public BoardLogic Clone()
     {
         BoardLogic bl = new BoardLogic();
-        for (int y = 0; y < 3; y++)
+        for (int x = 0; x < MarkerPosition.maxX; x++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int y = 0; y < MarkerPosition.maxY; y++)
             {
-                if(this.markerXY[y,x] != null)
+                if(this.markerXY[x,y] != null)
                 {
-                    bl.markerXY[y, x] = this.markerXY[y, x].Clone();
+                    bl.markerXY[x, y] = this.markerXY[x, y].Clone();
                 }
             }
         }
@@ -370,15 +369,13 @@ public class BoardLogic {
     {
         HashSet<MarkerPosition> emptys = new HashSet<MarkerPosition>();
 
-        // Here y runs over the first array index (0-2) and x over the second (0-3), so new
-        // MarkerPosition(y, x) is still (column, row).
-        for (int y = 0; y < 3; y++)
+        for (int x = 0; x < MarkerPosition.maxX; x++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int y = 0; y < MarkerPosition.maxY; y++)
             {
-                if (markerXY[y, x] == null)
+                if (markerXY[x, y] == null)
                 {
-                    emptys.Add(new MarkerPosition(y, x));
+                    emptys.Add(new MarkerPosition(x, y));
                 }
             }
         }
@@ -434,11 +431,11 @@ public class BoardLogic {
     {
         List<MarkerLogic> ret = new List<MarkerLogic>();
 
-        for (int y = 0; y < 3; y++)
+        for (int x = 0; x < MarkerPosition.maxX; x++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int y = 0; y < MarkerPosition.maxY; y++)
             {
-                MarkerLogic m = markerXY[y, x];
+                MarkerLogic m = markerXY[x, y];
 
                 if (m != null)
                 {
@@ -514,15 +511,15 @@ public class BoardLogic {
 
     public MarkerLogic getMarker(int uid)
     {
-        for (int y = 0; y < 3; y++)
+        for (int x = 0; x < MarkerPosition.maxX; x++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int y = 0; y < MarkerPosition.maxY; y++)
             {
-                if (markerXY[y, x] != null)
+                if (markerXY[x, y] != null)
                 {
-                    if (markerXY[y, x].GetUID() == uid)
+                    if (markerXY[x, y].GetUID() == uid)
                     {
-                        return markerXY[y, x];
+                        return markerXY[x, y];
                     }
                 }
             }

@@ -210,7 +210,7 @@ public class GameAI
 
         int maxAlpha = minint;
 
-        int heruristicValue;
+        int heuristicValue;
 
         BoardLogic result = null;
 
@@ -218,11 +218,11 @@ public class GameAI
         {
             // The window starts at the best value found so far, so later root moves are pruned
             // against it.
-            heruristicValue = alpha_beta_pruning(logic, depth - 1, maxAlpha, maxint, !isPlayer1);
+            heuristicValue = alpha_beta_pruning(logic, depth - 1, maxAlpha, maxint, !isPlayer1);
 
-            if (heruristicValue > maxAlpha)
+            if (heuristicValue > maxAlpha)
             {
-                maxAlpha = heruristicValue;
+                maxAlpha = heuristicValue;
                 result = logic;
             }
         }

@@ -170,17 +170,17 @@ public class GameLobby : MonoBehaviour
         GameData.groupIndex = (int)NetworkManager.jsonFromParse["groupIndex"].n;
         GameData.groupMemberList.Clear();
         foreach( JSONObject member in NetworkManager.jsonFromParse["groupInfo"].list ){
-            GroupMember groupMemeber = new GroupMember();
-            groupMemeber.nickname = member["nickname"].str;
-            groupMemeber.score = (int)member["score"].n;
+            GroupMember groupMember = new GroupMember();
+            groupMember.nickname = member["nickname"].str;
+            groupMember.score = (int)member["score"].n;
             if( member.HasField("recentGibo") ){
-                groupMemeber.recentGibo = member["recentGibo"].str.Replace("\\", string.Empty); // delete escape character
+                groupMember.recentGibo = member["recentGibo"].str.Replace("\\", string.Empty); // delete escape character
             }
-            GameData.groupMemberList.Add(groupMemeber);
+            GameData.groupMemberList.Add(groupMember);
 
             // The player's own score is taken from the entry whose nickname matches theirs.
-            if( groupMemeber.nickname == GameData.getNickname() ){
-                GameData.score = groupMemeber.score;
+            if( groupMember.nickname == GameData.getNickname() ){
+                GameData.score = groupMember.score;
             }
 		}
         GameData.groupMemberList.Sort(delegate(GroupMember member1, GroupMember member2){

@@ -318,12 +318,12 @@ public class GlobalFunction : MonoBehaviour {
 
 		
 		// 다시 원상태로 해줌
-		int index2 = 0;
+		int index = 0;
 		// Restores by position, pairing each layer with the state saved at the same index.
 		foreach (var item in Manager.Instance.layerList)
 		{
-			item.SetActive(listEnabled[index2]);
-			index2 ++;
+			item.SetActive(listEnabled[index]);
+			index ++;
 		}
 	}
 

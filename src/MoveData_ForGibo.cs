@@ -32,26 +32,26 @@ public class MoveData_ForGibo {
 	private string getEncodingData() {
 		var json = new JSONObject();
 
-		var jsonList = new JSONObject();
+		var jsonStartList = new JSONObject();
 		foreach( int value in startPositionIndexList ) {
-			jsonList.Add(value);
+			jsonStartList.Add(value);
 		}
 		
-		json.AddField("startPositionIndexList", jsonList);
+		json.AddField("startPositionIndexList", jsonStartList);
 
-		var jsonList2 = new JSONObject();
+		var jsonEndList = new JSONObject();
 		foreach( int value in endPositionIndexList ) {
-			jsonList2.Add(value);
+			jsonEndList.Add(value);
 		}
 
-		json.AddField("endPositionIndexList", jsonList2);
+		json.AddField("endPositionIndexList", jsonEndList);
 
-		var jsonList3 = new JSONObject();
+		var jsonTimeList = new JSONObject();
 		foreach( int value in timeList ) {
-			jsonList3.Add(value);
+			jsonTimeList.Add(value);
 		}
 
-		json.AddField("timeList", jsonList3);
+		json.AddField("timeList", jsonTimeList);
 		json.AddField("isStartPlayer1", isStartPlayer1);
 		json.AddField("isWinPlayer1", isWinPlayer1);
 		json.AddField("updateTime", System.DateTime.UtcNow.ToBinary().ToString());
@@ -69,22 +69,22 @@ public class MoveData_ForGibo {
 		long.TryParse(json["updateTime"].str, out tempLong);
 		updateTime = System.DateTime.FromBinary(tempLong);
 
-		var list = json["startPositionIndexList"];
-		for( int i = 0; i < list.Count; i++ ) {
-			int index = (int) list[i].n;
+		var startList = json["startPositionIndexList"];
+		for( int i = 0; i < startList.Count; i++ ) {
+			int index = (int) startList[i].n;
 			startPositionIndexList.Add(index);
 		}
 
-		var list2 = json["endPositionIndexList"];
-		for( int i = 0; i < list2.Count; i++ ) {
-			int index = (int) list2[i].n;
+		var endList = json["endPositionIndexList"];
+		for( int i = 0; i < endList.Count; i++ ) {
+			int index = (int) endList[i].n;
 			endPositionIndexList.Add(index);
 		}
 
-		var list3 = json["timeList"];
-		for( int i = 0; i < list3.Count; i++ ) {
-			int index = (int) list3[i].n;
-			timeList.Add(index);
+		var times = json["timeList"];
+		for( int i = 0; i < times.Count; i++ ) {
+			int time = (int) times[i].n;
+			timeList.Add(time);
 		}
 	}
 

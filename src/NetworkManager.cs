@@ -125,13 +125,13 @@ public class NetworkManager : MonoBehaviour {
 
 	public static void sendPacket(ParseObjectTag tag) {
 		parseObjectTag = tag;
-		string removeObjectName = string.Empty;
+		string className = string.Empty;
 
 		switch( tag ) {
-		case ParseObjectTag.GameInfo : removeObjectName = "GameInfo"; break;
+		case ParseObjectTag.GameInfo : className = "GameInfo"; break;
 		}
 
-		ParseQuery<ParseObject> query = ParseObject.GetQuery(removeObjectName);
+		ParseQuery<ParseObject> query = ParseObject.GetQuery(className);
 		query.FirstAsync().ContinueWith(t => {
 			if (t.IsCanceled || t.IsFaulted) {
 				parseObjectTag = ParseObjectTag.Error;

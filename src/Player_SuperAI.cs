@@ -31,8 +31,8 @@ public class Player_SuperAI : Player_AI
 
         // The position hash is the key into the opening table; it must match the hashing used when
         // the table file was built.
-        long encordingData = (long)board.logic.getEncodingData(false);
-        int move = getMove(encordingData);
+        long encodingData = (long)board.logic.getEncodingData(false);
+        int move = getMove(encodingData);
 
         if (move < 0)
         {
