@@ -12,7 +12,7 @@ using UnityEngine.UI;
 namespace AssemblyCSharp
 {
 	/// <summary>
-	/// One test a job of shared/JOBS.md, through the scene the host builds.
+	/// One test for each of the game's jobs, through the scene the host builds.
 	/// </summary>
 	[TestFixture]
 	public class JobTests : GameTest
@@ -51,7 +51,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job01_Start()
+		public void StartingTheGame()
 		{
 			Assert.AreEqual(3, Pref(GameConfig.PrefTag_Heart));
 			Assert.AreEqual((int)MissionTag.GetScore, Pref(GameConfig.PrefTag_MissionTag));
@@ -80,7 +80,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job02_SignUp()
+		public void SigningUp()
 		{
 			Cloud("setNickname", "nickname", "Taken");
 			SignUp("Taken");
@@ -101,7 +101,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job03_LogIn()
+		public void LoggingIn()
 		{
 			Cloud("setNickname", "nickname", "Player1");
 			Cloud("setPassword", "nickname", "Player1", "password", "pass1");
@@ -124,7 +124,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job04_LeaderBoard()
+		public void GroupLeaderBoard()
 		{
 			Cloud("setNickname", "nickname", "Top");
 			Cloud("increaseScore", "nickname", "Top", "amount", 5);
@@ -150,7 +150,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job05_StageMode()
+		public void StageGame()
 		{
 			SignUp("Tester");
 			StartStage(1);
@@ -171,7 +171,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job06_QuickStart()
+		public void QuickStartAgainstTheComputer()
 		{
 			SignUp("Tester");
 			Manager.Instance.onClickGameStart();
@@ -213,7 +213,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job07_NetworkOpponent()
+		public void NetworkOpponent()
 		{
 			PhotonPlayer peer = StartWithPeer();
 			Assert.AreEqual("Tester", Sent("_NotifyPlayerInfo")[0]);
@@ -238,7 +238,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job08_HeartsAndAds()
+		public void HeartsAndAds()
 		{
 			SignUp("Tester");
 			Save(GameConfig.PrefTag_Heart, 0);
@@ -266,7 +266,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job09_Missions()
+		public void Missions()
 		{
 			SignUp("Tester");
 			SecurePlayerPrefs.SetString(GameConfig.PrefTag_MissionUpdateTime, DateTime.UtcNow.AddHours(-13).ToBinary().ToString());
@@ -297,7 +297,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job10_Replay()
+		public void GameRecordReplay()
 		{
 			SignUp("Tester");
 			var record = new MoveData_ForGibo { isStartPlayer1 = true };
@@ -360,7 +360,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job11_PlayerInfo()
+		public void PlayerInfoPanel()
 		{
 			SignUp("Tester");
 			Cloud("setGameResult", "nickname", "Tester", "isWin", 1);
@@ -399,7 +399,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job12_Settings()
+		public void SettingsLayer()
 		{
 			SignUp("Tester");
 			Settings settings = Settings.Instance;
@@ -436,7 +436,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job13_Tutorial()
+		public void Tutorial()
 		{
 			Manager.Instance.onClickTutorial_open();
 			Assert.IsTrue(Shown(Manager.LayerType.Tutorial) && !Shown(Manager.LayerType.Lobby));
@@ -446,7 +446,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job14_SocialPosting()
+		public void SocialPosting()
 		{
 			SignUp("Tester");
 			GameLobby.Instance.OnButtonClick_Facebook();
@@ -461,7 +461,7 @@ namespace AssemblyCSharp
 		}
 
 		[Test]
-		public void Job15_ForcedUpdate()
+		public void ForcedUpdate()
 		{
 			SetGameInfo("forceVersion_android", GameConfig.AppVersion + 1);
 			Restart();

@@ -5,14 +5,14 @@ using NUnit.Framework;
 namespace AssemblyCSharp
 {
 	[TestFixture]
-	public class UnitTest1
+	public class BoardLogicTests
 	{
-		public UnitTest1 ()
+		public BoardLogicTests ()
 		{
 		}
         //positionのtest
         [Test]
-        public void TestCase1()
+        public void position_equals()
         {
             MarkerPosition P1 = new MarkerPosition(1, 2); //new operator (initialize memory)
             MarkerPosition P2 = new MarkerPosition(1, 2);
@@ -158,7 +158,7 @@ MarkerPosition(1,3)}));
             Assert.AreEqual(marker2.markerType,Marker.Type.Chicken);
         }
         [Test]
-        public void board_finish1()
+        public void board_finish_lionKilled()
         {
             BoardLogic board = new BoardLogic();
 
@@ -177,7 +177,7 @@ MarkerPosition(1,3)}));
             Assert.AreEqual(board.isGameFinished, true);
         }
         [Test]
-        public void board_finish2()
+        public void board_finish_lionReachesEnd()
         {
             BoardLogic board = new BoardLogic();
 
@@ -206,7 +206,7 @@ MarkerPosition(1,3)}));
 
         }
         [Test]
-        public void board_finish3()
+        public void board_finish_noMarkersLeft()
         {
             BoardLogic board = new BoardLogic();
            
@@ -220,7 +220,7 @@ MarkerPosition(1,3)}));
 
         }
         [Test]
-        public void board_3()
+        public void board_makeMarkerActive()
         {
             BoardLogic board = new BoardLogic();
             board.addMarker(new MarkerLogic(true,Marker.Type.Chick,new MarkerPosition(0,0)));
@@ -254,7 +254,7 @@ MarkerPosition(2,3)}));
 
         }
         [Test]
-        public void board_4()
+        public void board_getMarkersForPlayer()
         {
             //getMarkers
             BoardLogic board = new BoardLogic();
@@ -287,7 +287,7 @@ MarkerPosition(2,3)}));
         }
        
         [Test]
-        public void board_4_deepcopy()
+        public void board_clone()
         {
             BoardLogic board = new BoardLogic();
             MarkerLogic marker1 =new MarkerLogic(true,Marker.Type.Chick,new MarkerPosition(1,1));
@@ -324,7 +324,7 @@ MarkerPosition(2,3)}));
         }
 
         [Test]
-        public void board_5()
+        public void board_getMovablePositionsFor()
         {
             BoardLogic board = new BoardLogic();
 
@@ -353,7 +353,7 @@ MarkerPosition(2,3)}));
 
         }
         [Test]
-        public void board_6()
+        public void board_moveTo()
         {
             BoardLogic board = new BoardLogic();
             MarkerLogic marker1 = new MarkerLogic(true,Marker.Type.Chick,new MarkerPosition(0,0));
@@ -386,7 +386,7 @@ MarkerPosition(2,3)}));
 
         }
         [Test]
-        public void board_7()
+        public void board_isCanKill()
         {
             BoardLogic board = new BoardLogic();
             MarkerLogic marker1 = new MarkerLogic(true,Marker.Type.Chick,new MarkerPosition(0,0));
@@ -407,9 +407,9 @@ MarkerPosition(2,3)}));
         }
 
         [Test]
-        public void board_8()
+        public void board_getMarkerByPositionIndex()
         {
-            bool a = true;
+            bool isPlayer1 = true;
             BoardLogic board = new BoardLogic();
             List<MarkerLogic> markers = new List<MarkerLogic>();
 
@@ -432,24 +432,24 @@ MarkerPosition(2,3)}));
             board.moveFromTo(new MarkerPosition(1, 3), new MarkerPosition(1, 2));
 
             //test1
-            var m1 = board.getMarker(0,a);
-            Assert.AreEqual((m1.markerType == Marker.Type.Elephant && m1.isPlayer1 == a),true);
+            var m1 = board.getMarker(0,isPlayer1);
+            Assert.AreEqual((m1.markerType == Marker.Type.Elephant && m1.isPlayer1 == isPlayer1),true);
 
             //test2
-            m1 = board.getMarker(12,a);
+            m1 = board.getMarker(12,isPlayer1);
             Assert.AreEqual((m1.markerType == Marker.Type.Chick),true);
 
             //test3
-            m1 = board.getMarker(13,a);
+            m1 = board.getMarker(13,isPlayer1);
             Assert.AreEqual((m1 == null),true);
 
             //test4
-            m1 = board.getMarker(12,!a);
+            m1 = board.getMarker(12,!isPlayer1);
             Assert.AreEqual((m1.markerType == Marker.Type.Chick),true);
 
             //test5
-            m1 = board.getMarker(11,!a);
-            Assert.AreEqual((m1.markerType == Marker.Type.Elephant && m1.isPlayer1 != a),true);
+            m1 = board.getMarker(11,!isPlayer1);
+            Assert.AreEqual((m1.markerType == Marker.Type.Elephant && m1.isPlayer1 != isPlayer1),true);
 
 
 
@@ -542,7 +542,7 @@ MarkerPosition(0,2)}));
             return new string ( b );
         }
 
-        public void ai_4()
+        public void ai_searchAfterMoves()
         {
 
             BoardLogic board = new BoardLogic();
@@ -584,7 +584,7 @@ MarkerPosition(0,2)}));
 
 
         }
-        public void ai_4_1()
+        public void ai_searchOnBuiltPosition()
         {
             
             BoardLogic board = new BoardLogic();
