@@ -659,9 +659,9 @@ public class Board : MonoBehaviour {
 				gamePlayData.myKillCount++;
 				gamePlayData.killCountOf[(int)markerLogic.markerType]++;
 
-				System.Collections.Generic.KeyValuePair<Marker.Type, Marker.Type> temp = new KeyValuePair<Marker.Type, Marker.Type>(markerLogic.markerType, logic.killedMarkerType);
-				if (gamePlayData.killTypeHistory.Contains(temp) == false)
-					gamePlayData.killTypeHistory.Add(temp);
+				KeyValuePair<Marker.Type, Marker.Type> killType = new KeyValuePair<Marker.Type, Marker.Type>(markerLogic.markerType, logic.killedMarkerType);
+				if (gamePlayData.killTypeHistory.Contains(killType) == false)
+					gamePlayData.killTypeHistory.Add(killType);
 			}
 
 			List<MarkerLogic> markerLogics = logic.getMarkersForPlayer_active(true);

@@ -316,7 +316,7 @@ MarkerPosition(2,3)}));
             board.moveTo(marker3,new MarkerPosition(1,2));
             // The copy's inactiveList must still hold both captured markers; Contains finds
             // marker1 and marker2 there.
-            BoardLogic newBoard = board.Clone() as BoardLogic;
+            BoardLogic newBoard = board.Clone();
             Assert.AreEqual(newBoard.inactiveList.Count,2);
             Assert.AreEqual(newBoard.inactiveList.Contains(marker1),true);
             Assert.AreEqual(newBoard.inactiveList.Contains(marker2),true);
